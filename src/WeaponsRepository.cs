@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[AddComponentMenu("Zero Gravity/Weapons/WeaponsRepository")]
+public class WeaponsRepository : MonoBehaviour {
+
+	public GameObject BombPrefab;
+	public GameObject EnemyBullet;
+}
