@@ -97,6 +97,10 @@ public class MouseAim : MonoBehaviour {
 
 
     
+    void Update () {
+        AimUpdate();
+    }
+
     /// <summary>
     /// When disabled, lastAim keeps its previous values.
     /// </summary>

@@ -54,6 +54,8 @@ public class NewGameUI:MonoBehaviour
 
 	void Start ()
 	{
+        leftArrow.SetAction(OnCtrlLeft);
+        rightArrow.SetAction(OnCtrlRight);
 	}
 
 	void Update ()
@@ -92,6 +94,8 @@ public class NewGameUI:MonoBehaviour
 
     private void SetSound(bool bSoundOn)
     {
+        SoundsManager.Instance.SoundsActive = bSoundOn;
+        SoundsManager.Instance.MusicActive = bSoundOn;
     }
 
 
@@ -117,12 +121,18 @@ public class NewGameUI:MonoBehaviour
 
     public void OnCtrlLeft()
     {
-        
+        if (CanInput())
+        {
+            m_PlayerInputs.SendLeft();
+        }
     }
 
     public void OnCtrlRight()
     {
-        
+        if (CanInput())
+        {
+            m_PlayerInputs.SendRight();
+        }
     }
     public static NewGameUI Instance = null;
 

@@ -392,6 +392,11 @@ public class ZG_Interface : FiniteStateMachine
 
     #region GameState Management
 
+    void Start()
+    {
+        StartInterface();
+    }
+
     private void StartInterface()
     {
         playerData = new PlayerPersistentData();
@@ -2602,7 +2607,7 @@ public class ZG_Interface : FiniteStateMachine
             currentLevel = PlayerPrefs.GetInt("cl", currentLevel);
             totalScore = PlayerPrefs.GetInt("ts", totalScore);
             Debug.Log("LOAD TOTAL SCORE" + totalScore);
-            bestScore = PlayerPrefs.GetInt("ts", bestScore);
+            bestScore = PlayerPrefs.GetInt("bs", bestScore);
         }
 
         public void Save()

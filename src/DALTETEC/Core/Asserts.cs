@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace DALTETEC.Core
+{
+    /// <summary>
+    /// Checks that log a message as an error when they fail; the game goes on.
+    /// </summary>
+    public static class Asserts
+    {
+        public static void Assert(bool condition, string message)
+        {
+            if (!condition)
+            {
+                Debug.LogError(message);
+            }
+        }
+    }
+}
