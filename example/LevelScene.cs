@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// What each level scene holds, all under the LevelRoot so that the level's broadcasts reach it:
@@ -50,13 +49,13 @@ public static class LevelScene
         Make.Box(player, new Vector3(1.5f, 1f, 2f));
         Make.Renderer(player);
 
+        player.AddComponent<MouseAim>();
         WeaponsManager weapons = player.AddComponent<WeaponsManager>();
         weapons.weaponAnchor = Make.Obj("WeaponAnchor", player).transform;
         weapons.LaserPrefab = Make.Obj("LaserPrefab", prefabs);
         Make.Renderer(weapons.LaserPrefab);
         weapons.FakeBulletPrefab = Make.Obj("FakeBulletPrefab", prefabs);
         Make.Renderer(weapons.FakeBulletPrefab);
-        player.AddComponent<MouseAim>();
     }
 
     static void MainCamera(GameObject level)

@@ -11,7 +11,7 @@ public static class Make
         GameObject go = new GameObject(name);
         if (parent != null)
         {
-            go.transform.parent = parent.transform;
+            go.transform.SetParent(parent.transform, false);
         }
         if (tag != null)
         {
@@ -59,6 +59,7 @@ public static class Make
         return b;
     }
 
+    /// <summary>A slider (a HUD bar), in a CanvasGroup so that the HUD fade reaches it.</summary>
     public static Slider Slider(GameObject parent, string name)
     {
         GameObject go = Group(name, parent);

@@ -14,9 +14,10 @@ public class LocalizationUtils : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets the button's label (its child Text, also while the button is hidden) and makes a click call the handler with a CEvent whose
-    /// currentTarget is the button's object, replacing earlier listeners. Alignment and resize
-    /// (the button fits its width to the label) are layout for the drawn button, nothing here.
+    /// Sets the button's label (its child Text, also while the button is hidden) and makes a click
+    /// call the handler with a CEvent whose currentTarget is the button's object, replacing earlier
+    /// listeners. Alignment and resize (the button fits its width to the label) are layout for the
+    /// drawn button, nothing here.
     /// </summary>
     public void AddTranslationButton(Button button, string key, Action<CEvent> handler, LocalizedButton.Alignment alignment = LocalizedButton.Alignment.center, bool resize = true)
     {

@@ -1507,6 +1507,8 @@ public class ZG_Interface : FiniteStateMachine
         sideMissionAlpha = 1f;
         sideMissionFadeTimer = -1f;
         hudFading = false;
+        SetHUDAlpha(hudAlpha);
+        SetSideMissionAlpha(sideMissionAlpha);
         energyAchievementSent = false;
         sideMissionCompleted = false;
         Screen.showCursor = true;

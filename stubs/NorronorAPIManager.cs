@@ -6,13 +6,8 @@ public class NorronorAPIManager : MonoBehaviour
 {
     public class HighscoreData
     {
-        public int score;
-        public string user;
-
         public HighscoreData(int score, string user)
         {
-            this.score = score;
-            this.user = user;
         }
     }
 

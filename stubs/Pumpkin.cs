@@ -6,12 +6,10 @@ namespace pumpkin.events
 {
     public class CEvent
     {
-        public string type;
         public object currentTarget;
 
         public CEvent(string type)
         {
-            this.type = type;
         }
     }
 }

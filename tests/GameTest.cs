@@ -23,7 +23,7 @@ public abstract class GameTest : IDisposable
         PlayerLoop.Reset();
         foreach (Type t in typeof(ZG_Interface).Assembly.GetTypes().Concat(typeof(CytarenSdk).Assembly.GetTypes()))
         {
-            if (t.IsGenericTypeDefinition) continue;
+            if (t.IsGenericTypeDefinition || (t.Namespace ?? "").StartsWith("UnityEngine")) continue;
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             {
                 if (!f.IsLiteral && !f.IsInitOnly && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))
@@ -33,6 +33,8 @@ public abstract class GameTest : IDisposable
         SetStatic(typeof(CEventHandler), "btLeft", false);
         SetStatic(typeof(CEventHandler), "btRight", false);
         MyEasyTouchManger.canShoot = true;
+        WeaponsFactory.isUsingFakeLaser = false;
+        Localizations.Instance = new Localizations();
         Screen.width = 1280;
         Screen.height = 720;
         Input.mousePosition = Vector3.zero;
@@ -92,6 +94,18 @@ public abstract class GameTest : IDisposable
     {
         Tree(parent.transform).First(t => t.name == name).GetComponent<Button>().onClick.Invoke();
         Frame();
+    }
+
+    /// <summary>Runs frames until the condition holds (at most the given seconds); false if it never did.</summary>
+    protected internal static bool Until(Func<bool> condition, float seconds = 10f)
+    {
+        for (int i = 0; i < seconds * 60; i++)
+        {
+            if (condition())
+                return true;
+            Frame();
+        }
+        return condition();
     }
 
     // ---- looking at the game ----

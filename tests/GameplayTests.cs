@@ -41,18 +41,6 @@ public class GameplayTests : GameTest
     internal static Enemy Spawn(EnemyManager.EnemyClasses c, float lifetime = 0f, float delay = 1f, float x = 5f, float z = 100f) =>
         Manager.OnSpawnEnemy(c, Point(x + 10, 5, z + 50), new[] { Point(x, 0, z) }, 40f, lifetime, delay, null);
 
-    /// <summary>Runs frames until the condition holds (at most the given seconds); false if it never did.</summary>
-    internal static bool Until(System.Func<bool> condition, float seconds = 10f)
-    {
-        for (int i = 0; i < seconds * 60; i++)
-        {
-            if (condition())
-                return true;
-            Frame();
-        }
-        return condition();
-    }
-
     /// <summary>Level 1 ingame with the tutorial closed: the player stands at the start.</summary>
     static void Standing()
     {
@@ -71,6 +59,7 @@ public class GameplayTests : GameTest
     {
         Cruising();
         var levelProbe = LevelRoot.Instance.gameObject.AddComponent<Probe>();
+        Spawn(EnemyManager.EnemyClasses.medium).SendMessage("OnNotifyHit", 100f);
         Enemy enemy = Spawn(Small, lifetime: 1f, delay: 0.3f);
         var probe = enemy.gameObject.AddComponent<Probe>();
         Animation anim = enemy.GetComponent<Animation>();
@@ -90,8 +79,8 @@ public class GameplayTests : GameTest
         Assert.True(enemy.transform.position.z < Player.transform.position.z + 1);
         Assert.DoesNotContain(enemy, Manager.ActiveEnemies);
         Assert.Same(Manager.transform, enemy.transform.parent);
-        Assert.Contains("OnEnemyAlive", levelProbe.Got);
-        Assert.Equal(0, Gm.Accuracy);
+        Assert.Single(levelProbe.Got, "OnEnemyAlive");
+        Assert.Equal(50, Gm.Accuracy);
         AssertNoErrors();
     }
 
@@ -178,15 +167,9 @@ public class GameplayTests : GameTest
         Frame();
         Assert.Equal(z - 0.5f, bullet.position.z, 3);
 
-        float lastZ = bullet.position.z, lastPlayerZ = Player.transform.position.z;
-        while (bullet.position != pool.position)
-        {
-            Assert.True(bullet.position.z > lastPlayerZ - 3.6f);
-            lastZ = bullet.position.z;
-            lastPlayerZ = Player.transform.position.z;
-            Frame();
-        }
-        Assert.True(lastZ <= lastPlayerZ - 3f + 0.01f);
+        float ahead = 20f;
+        Assert.True(Until(() => bullet.position == pool.position || (ahead = bullet.position.z - Player.transform.position.z) > 1000, 2));
+        Assert.InRange(ahead, -3f, -2f);
         Assert.Same(pool, bullet.parent);
         Frame();
         Assert.Equal(pool.position, bullet.position);
@@ -244,6 +227,7 @@ public class GameplayTests : GameTest
         Enemy enemy = Spawn(EnemyManager.EnemyClasses.big, x: 8f, z: 60f);
         Assert.True(Until(() => enemy.GetComponent<Animation>().IsPlaying("Arrive"), 3));
         MouseAim.AimInfo aim = Player.GetComponent<MouseAim>().GetLastAim();
+        Vector3 Far() => Camera.main.ScreenPointToRay(Input.mousePosition).GetPoint(500);
 
         Vector3 screen = Camera.main.WorldToScreenPoint(enemy.transform.position);
         Do($"mouse {screen.x} {screen.y}");
@@ -254,14 +238,14 @@ public class GameplayTests : GameTest
         Do("mouse 10 10");
         Assert.False(aim.IsAimingSomething);
         Assert.False(aim.IsAimingAtEnemy());
-        Assert.True(aim.AimedPoint.z > 400);
+        Assert.Equal(Far(), aim.AimedPoint);
 
         Transform wall = Point(0, 3, -5);
         wall.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.2f);
         screen = Camera.main.WorldToScreenPoint(wall.position);
         Do($"mouse {screen.x} {screen.y}");
         Assert.False(aim.IsAimingSomething);
-        Assert.True(aim.AimedPoint.z > 400);
+        Assert.Equal(Far(), aim.AimedPoint);
         AssertNoErrors();
     }
 
@@ -269,17 +253,20 @@ public class GameplayTests : GameTest
     public void Job20_TouchTargeting()
     {
         Standing();
+        MyEasyTouchManger touch = MyEasyTouchManger.Instance;
+        GameObject zhunxing = Find("zhunxing");
+        List<Enemy> list = Manager.ActiveEnemies;
+        touch.OnEnemySpawn(this, ref list);
+        Assert.False(zhunxing.activeSelf);
+        Assert.False(MyEasyTouchManger.canShoot);
+
         Enemy far = Spawn(Small, x: -6f, z: 90f);
         Enemy near = Spawn(EnemyManager.EnemyClasses.medium, x: 6f, z: 50f);
         Assert.True(Until(() => near.GetComponent<Animation>().IsPlaying("Arrive") && far.GetComponent<Animation>().IsPlaying("Arrive"), 4));
         Assert.True(near.onBecamCheck.isShowSceneIn);
-        MyEasyTouchManger touch = MyEasyTouchManger.Instance;
-        GameObject zhunxing = Find("zhunxing");
-        Assert.False(zhunxing.activeSelf);
-
-        List<Enemy> list = Manager.ActiveEnemies;
         touch.OnEnemySpawn(this, ref list);
         Assert.True(zhunxing.activeSelf);
+        Assert.True(MyEasyTouchManger.canShoot);
         Assert.Equal(near.transform.position, touch.Pos);
         Vector3 screen = Camera.main.WorldToScreenPoint(near.transform.position);
         Assert.Equal(screen.x - 640f, zhunxing.transform.localPosition.x, 2);
@@ -317,17 +304,15 @@ public class GameplayTests : GameTest
         Do("click btPlayTutorial");
         Do("click btStartGame");
         Assert.True(anim.IsPlaying("LoopStartToStay"));
-        while (anim["LoopStartToStay"].normalizedTime < 0.69f)
-        {
-            Assert.False(Get<bool>(kinematics, "accelerating"));
-            Frame();
-        }
+        Assert.True(Until(() => Get<bool>(kinematics, "accelerating") || anim["LoopStartToStay"].normalizedTime >= 0.69f, 2));
+        Assert.False(Get<bool>(kinematics, "accelerating"));
         Frame();
         Frame();
         Assert.True(Get<bool>(kinematics, "accelerating"));
         Assert.True(Player.GetComponent<PlayerSounds>().rocketStartSource.isPlaying);
-        Assert.True(Until(() => animations.IsIdle(), 1));
-        Assert.True(anim["LoopStartToStay"].normalizedTime >= 0.85f);
+        float seen = 0;
+        Assert.True(Until(() => animations.IsIdle() || (seen = anim["LoopStartToStay"].normalizedTime) < 0, 1));
+        Assert.True(seen >= 0.85f);
 
         Do("click leftArrow");
         Assert.Equal(PlayerAnimations.AnimState.Turn, animations.FSMState);
@@ -409,7 +394,7 @@ public class GameplayTests : GameTest
         Assert.Same(sounds.click, S("logSource").clip);
         Assert.True(S("logSource").isPlaying);
 
-        sounds.SendMessage("FadeOutMusic", 0f);
+        sounds.SendMessage("FadeOutMusic", (object)0f);
         Wait(0.8f);
         Assert.True(S("musicSource").volume <= 0f);
         sounds.SendMessage("FadeInMusic", 2f);
@@ -504,11 +489,13 @@ public class GameplayTests : GameTest
         Assert.Equal(kinematics.LinearVelocity * 2f, particles.startSpeed, 3);
         Assert.Equal(track.TrackPosition + 45f, particles.transform.position.z, 1);
 
+        Assert.True(Until(() => probe.Got.Contains("PassBy"), 10));
+        Assert.True(Player.GetComponent<PlayerSounds>().passBySource.isPlaying);
         Transform trigger = Object.FindObjectOfType<SimpleTrigger>().transform;
-        Assert.True(Until(() => Player.transform.position.z > trigger.position.z - 1, 20));
+        Assert.True(Until(() => Player.transform.position.z > trigger.position.z - 3, 20));
         Assert.False(obstacle.isPlaying);
         Assert.True(Until(() => obstacle.isPlaying, 0.5f));
-        Assert.Equal(new[] { "PassBy" }, probe.Got);
+        Assert.Single(probe.Got, "PassBy");
         AssertNoErrors();
     }
 

@@ -56,6 +56,8 @@ public class MenuTests : GameTest
         Assert.NotEqual("{level1_name}", Label(score, "tfLevelLabel").text);
         Assert.Equal(0f, Ingame.getChildByName<GameObject>("mcProgressBar").GetComponent<Slider>().value);
         Assert.True(Shown("mcPopupTutorial"));
+        Wait(0.6f);
+        Assert.Equal(0f, Find("mcFadeOverlay").GetComponent<CanvasGroup>().alpha);
         AssertNoErrors();
     }
 
@@ -127,6 +129,8 @@ public class MenuTests : GameTest
         Do("click btSoundOn");
         Assert.False(SoundsManager.Instance.SoundsActive);
         Assert.False(music.isPlaying);
+        OffgameSounds.SendMessage("PlayClick");
+        Assert.False(Get<AudioSource>(OffgameSounds, "logSource").isPlaying);
 
         Canvas.OnBtnSound();
         Assert.Equal(0, PlayerPrefs.GetInt("sound_setting", -1));
@@ -179,7 +183,7 @@ public class MenuTests : GameTest
 
         Click(navBar, "btQuit");
         Assert.True(Master.IsPaused);
-        Assert.True(Shown("btYes"));
+        Assert.True(Popup.getChildByName<GameObject>("btYes").activeSelf);
         Do("click btNo");
         Assert.False(Master.IsPaused);
         Assert.False(Popup.activeSelf);
@@ -206,19 +210,17 @@ public class MenuTests : GameTest
         StartGameplay();
         var slider = Ingame.getChildByName<GameObject>("mcProgressBar").GetComponent<Slider>();
         bool bannerSeen = false;
-        while (Gm.GetPlayerTrackPerc() < 0.5f)
+        Assert.True(Until(() =>
         {
-            Frame();
             bannerSeen |= Canvas.mcReachTeleport.activeSelf;
-            if (Gm.GetPlayerTrackPerc() < 0.0099f)
-                Assert.False(Canvas.mcReachTeleport.activeSelf);
-        }
+            Assert.False(Gm.GetPlayerTrackPerc() < 0.0099f && Canvas.mcReachTeleport.activeSelf);
+            return Gm.GetPlayerTrackPerc() >= 0.5f;
+        }, 60));
         Assert.True(bannerSeen);
         Assert.InRange(slider.value, Gm.GetPlayerTrackPerc() - 0.011f, Gm.GetPlayerTrackPerc());
         Assert.False(Player.GetComponent<PlayerAnimations>().IsFinished);
 
-        while (Gm.GetPlayerTrackPerc() < 0.95f)
-            Frame();
+        Assert.True(Until(() => Gm.GetPlayerTrackPerc() >= 0.95f, 60));
         Frame();
         Assert.True(Player.GetComponent<PlayerAnimations>().IsFinished);
         Assert.Equal(ZG_GameManager.GameOverTypes.Finished, Gm.GameOverType);
@@ -234,6 +236,7 @@ public class MenuTests : GameTest
         var hero = Ingame.getChildByName<GameObject>("mcBarHero").GetComponent<Slider>();
         LevelRoot.Instance.BroadcastMessage("OnHealthChanged", 0.4f);
         Assert.Equal(0.4f, hero.value, 3);
+        Assert.True(Gm.Achievements.PlayerHealthLow);
         LevelRoot.Instance.BroadcastMessage("OnEmptyHealth");
         Assert.Equal(0f, hero.value);
         LevelRoot.Instance.BroadcastMessage("OnMaxHealth");
@@ -264,9 +267,7 @@ public class MenuTests : GameTest
     /// <summary>Runs frames until the interface leaves the level for a reward screen.</summary>
     static void PlayToTheEnd()
     {
-        for (int i = 0; i < 60 * 200 && Ui.State != ZG_Interface.RewardPage; i++)
-            Frame();
-        Assert.Equal(ZG_Interface.RewardPage, Ui.State);
+        Assert.True(Until(() => Ui.State == ZG_Interface.RewardPage, 120));
     }
 
     [Fact]
@@ -284,11 +285,14 @@ public class MenuTests : GameTest
         Assert.Equal(total, PlayerPrefs.GetInt("ts", -1));
         Assert.Equal(1, PlayerPrefs.GetInt("cl", -1));
         Assert.Equal(total, Gm.Score);
+        Assert.True(Find("done_failed").activeSelf);
+        Assert.False(Find("done_ok").activeSelf);
 
         Do("key Space");
         Wait(0.2f);
         Assert.Equal("level_2", Application.loadedLevelName);
         Assert.Equal(ZG_Interface.IngamePage, Ui.State);
+        Assert.Equal(1f, Ingame.getChildByName<GameObject>("mcBarHero").alpha());
         AssertNoErrors();
     }
 
@@ -337,9 +341,7 @@ public class MenuTests : GameTest
         Assert.True(runScore > 800);
 
         LevelRoot.Instance.BroadcastMessage("OnDead");
-        for (int i = 0; i < 60 * 10 && Ui.State != ZG_Interface.NegRewardPage; i++)
-            Frame();
-        Assert.Equal(ZG_Interface.NegRewardPage, Ui.State);
+        Assert.True(Until(() => Ui.State == ZG_Interface.NegRewardPage));
         Assert.Equal(runScore.ToString(), Find("mcRewNegAnim").getChildByName<GameObject>("mcTotalScore").getChildByName<Text>("tfTotalScore").text);
         Assert.Equal(800, Gm.Score);
         Assert.Equal(800, PlayerPrefs.GetInt("ts", -1));
@@ -392,7 +394,10 @@ public class MenuTests : GameTest
         Assert.False(first.NextLevel());
         first.Save();
 
-        PlayerPrefs.FilePath = PlayerPrefs.FilePath;
+        // The next run reads the saved file afresh.
+        string saved = PlayerPrefs.FilePath + ".next";
+        System.IO.File.Copy(PlayerPrefs.FilePath, saved, true);
+        PlayerPrefs.FilePath = saved;
         var next = new ZG_Interface.PlayerPersistentData();
         Assert.Equal(1, next.GetCurrentLevel());
         Assert.Equal(300, next.GetTotalScore());
@@ -420,13 +425,16 @@ public class MenuTests : GameTest
         Do("release btRight");
         Assert.Equal(0, Lane());
         Assert.False(kinematics.TurnLeft);
+        Do("press btLeft");
+        Do("release btLeft");
+        Assert.Equal(-1, Lane());
 
         Do("swipe right");
-        Do("swipe left");
-        Assert.Equal(1, Lane());
-        Wait(0.5f);
-        Do("swipe left");
+        Do("swipe right");
         Assert.Equal(0, Lane());
+        Wait(0.5f);
+        Do("swipe right");
+        Assert.Equal(1, Lane());
 
         Do("key P");
         Do("press btLeft");
@@ -434,7 +442,7 @@ public class MenuTests : GameTest
         Do("key P");
         Do("release btLeft");
         Frame();
-        Assert.Equal(0, Lane());
+        Assert.Equal(1, Lane());
         AssertNoErrors();
     }
 }

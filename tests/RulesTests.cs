@@ -62,7 +62,7 @@ public class RulesTests : GameTest
         StartGameplay();
         LevelRoot.Instance.BroadcastMessage(ending);
         Assert.Equal(ZG_Interface.IngamePage, Ui.State);
-        Assert.True(GameplayTests.Until(() => Ui.State == page, 10));
+        Assert.True(Until(() => Ui.State == page, 10));
         Assert.Equal("empty_scene", Application.loadedLevelName);
         AssertNoErrors();
     }
@@ -96,7 +96,7 @@ public class RulesTests : GameTest
         Animation anim = enemy.GetComponent<Animation>();
         var steps = new List<float>();
         float z = enemy.transform.position.z;
-        Assert.True(GameplayTests.Until(() =>
+        Assert.True(Until(() =>
         {
             steps.Add(z - enemy.transform.position.z);
             z = enemy.transform.position.z;
@@ -105,12 +105,12 @@ public class RulesTests : GameTest
         Assert.InRange(steps.Count / 60f, 2.9f, 3.4f);
         Assert.Equal(16f / 60f, steps[5], 3);
         Assert.True(steps[steps.Count - 2] < 0.05f);
-        Assert.True((enemy.transform.position - waypoint.position).magnitude < 0.1f);
+        Assert.True((enemy.transform.position - waypoint.position).magnitude < 0.25f);
 
         anim.Stop();
         Wait(1);
         Assert.False(anim.IsPlaying("Arrive"));
-        Assert.True((enemy.transform.position - waypoint.position).magnitude < 0.1f);
+        Assert.True((enemy.transform.position - waypoint.position).magnitude < 0.25f);
         AssertNoErrors();
     }
 

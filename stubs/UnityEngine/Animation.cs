@@ -108,8 +108,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Plays the named state and stops the others of its layer. A state already playing goes
-        /// on; one that stands at its end starts again.
+        /// Plays the named state and stops the others of its layer where they are. A state already
+        /// playing goes on; one that is not starts from its beginning.
         /// </summary>
         public bool Play(string name)
         {
@@ -122,14 +122,14 @@ namespace UnityEngine
             {
                 if (state != playing && state.layer == playing.layer)
                 {
-                    StopState(state);
+                    state.enabled = false;
                 }
             }
-            if (!playing.enabled && playing.time >= playing.length)
+            if (!playing.enabled)
             {
                 playing.time = 0f;
+                playing.enabled = true;
             }
-            playing.enabled = true;
             return true;
         }
 
@@ -144,14 +144,9 @@ namespace UnityEngine
         {
             foreach (AnimationState state in states)
             {
-                StopState(state);
+                state.enabled = false;
+                state.time = 0f;
             }
-        }
-
-        private static void StopState(AnimationState state)
-        {
-            state.enabled = false;
-            state.time = 0f;
         }
 
         /// <summary>Sets the named state back to its start; a playing one goes on playing.</summary>

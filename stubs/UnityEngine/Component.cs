@@ -38,11 +38,6 @@ namespace UnityEngine
             set { m_GameObject.tag = value; }
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
@@ -73,16 +68,6 @@ namespace UnityEngine
             m_GameObject.SendMessage(methodName, value);
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            m_GameObject.SendMessage(methodName, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            m_GameObject.SendMessage(methodName, value, options);
-        }
-
         public void BroadcastMessage(string methodName)
         {
             m_GameObject.BroadcastMessage(methodName);
@@ -91,16 +76,6 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, object value)
         {
             m_GameObject.BroadcastMessage(methodName, value);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            m_GameObject.BroadcastMessage(methodName, options);
-        }
-
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            m_GameObject.BroadcastMessage(methodName, value, options);
         }
 
         /// <summary>The engine's own per-frame work (Animation, AudioSource); runs after LateUpdate on active objects.</summary>

@@ -7,7 +7,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error = 0,
-        Warning = 2,
         Log = 3
     }
 
@@ -16,11 +15,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Write(Text(message), "", LogType.Log);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Write(Text(message), "", LogType.Warning);
         }
 
         public static void LogError(object message)
@@ -41,7 +35,7 @@ namespace UnityEngine
 
         private static void Write(string condition, string stackTrace, LogType type)
         {
-            string prefix = type == LogType.Error ? "Error: " : type == LogType.Warning ? "Warning: " : "";
+            string prefix = type == LogType.Error ? "Error: " : "";
             Console.Out.WriteLine(prefix + condition);
             if (stackTrace.Length > 0)
             {

@@ -14,11 +14,8 @@ namespace UnityEngine
     public enum PrimitiveType
     {
         Sphere = 0,
-        Capsule = 1,
         Cylinder = 2,
-        Cube = 3,
-        Plane = 4,
-        Quad = 5
+        Cube = 3
     }
 
     public sealed class GameObject : Object
@@ -43,14 +40,6 @@ namespace UnityEngine
             PlayerLoop.Register(this);
             transform = (Transform)Attach(typeof(Transform));
             PlayerLoop.ComponentAdded(transform);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
         }
 
         public Transform transform { get; private set; }
@@ -146,12 +135,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (require.m_Type0 != null && GetComponent(require.m_Type0) == null)
                 {
-                    if (required != null && GetComponent(required) == null)
-                    {
-                        AddComponent(required);
-                    }
+                    AddComponent(require.m_Type0);
                 }
             }
             Component c = Attach(type);
@@ -310,11 +296,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value)
         {
             SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
         }
 
         /// <summary>

@@ -55,8 +55,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-
         public Vector2 position { get; set; }
 
         public Vector2 deltaPosition { get; set; }
@@ -66,11 +64,7 @@ namespace UnityEngine
 
     public enum TouchPhase
     {
-        Began = 0,
-        Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4
+        Moved = 1
     }
 
     /// <summary>Keys, with Unity's values.</summary>

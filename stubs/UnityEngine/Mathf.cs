@@ -48,11 +48,6 @@ namespace UnityEngine
             return a < b ? a : b;
         }
 
-        public static float Abs(float f)
-        {
-            return Math.Abs(f);
-        }
-
         /// <summary>Linear interpolation from a to b, t clamped to 0..1.</summary>
         public static float Lerp(float a, float b, float t)
         {

@@ -41,11 +41,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
-
         public override bool Equals(object other)
         {
             if (other == null)

@@ -68,10 +68,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Degrees0To360(ex), Degrees0To360(ey), Degrees0To360(ez));
             }
-            set
-            {
-                this = Euler(value);
-            }
         }
 
         private static float Degrees0To360(float radians)
@@ -196,10 +192,6 @@ namespace UnityEngine
             Vector3 t = 2f * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
         }
-
-        /// <summary>As in Unity, rotations that are (nearly) the same compare equal.</summary>
-        public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-        public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
         public override bool Equals(object other)
         {

@@ -10,7 +10,5 @@ namespace UnityEngine
         public float distance { get; internal set; }
 
         public Collider collider { get; internal set; }
-
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 }

@@ -20,15 +20,9 @@ namespace UnityEngine
         public Material sharedMaterial
         {
             get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set { sharedMaterials = new Material[] { value }; }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_Materials.Clone(); }
             set
             {
-                m_Materials = (Material[])value.Clone();
+                m_Materials = new Material[] { value };
                 m_OwnMaterials = false;
             }
         }
@@ -191,13 +185,8 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public int width;
-        public int height;
-
         public RenderTexture(int width, int height, int depth)
         {
-            this.width = width;
-            this.height = height;
         }
     }
 

@@ -48,12 +48,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return m_LocalRotation.eulerAngles; }
-            set { m_LocalRotation = Quaternion.Euler(value); }
-        }
-
         // The scale in the world, rotations left aside.
         private Vector3 lossyScale
         {
@@ -65,26 +59,11 @@ namespace UnityEngine
             get { return rotation * Vector3.forward; }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
         /// <summary>Setting the parent keeps the world position, rotation and scale, as SetParent(p) does.</summary>
         public Transform parent
         {
             get { return m_Parent; }
             set { SetParent(value, true); }
-        }
-
-        public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
         }
 
         public void SetParent(Transform parent, bool worldPositionStays)
@@ -160,11 +139,6 @@ namespace UnityEngine
             }
         }
 
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, Vector3.up);
-        }
-
         /// <summary>A point from this transform's local space to world space.</summary>
         public Vector3 TransformPoint(Vector3 position)
         {
@@ -178,12 +152,6 @@ namespace UnityEngine
             Vector3 local = m_Parent == null ? position : m_Parent.InverseTransformPoint(position);
             Vector3 p = Quaternion.Inverse(m_LocalRotation) * (local - m_LocalPosition);
             return new Vector3(p.x / m_LocalScale.x, p.y / m_LocalScale.y, p.z / m_LocalScale.z);
-        }
-
-        /// <summary>A direction from local space to world space (not scaled).</summary>
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
         }
 
         // Copies the local placement, without the hierarchy (Instantiate).

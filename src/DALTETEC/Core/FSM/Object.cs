@@ -13,17 +13,17 @@ namespace DALTETEC.Core.FSM
     {
         public delegate void Function(TSelf self, float time);
 
-        protected class StateFunctions
+        private class StateFunctions
         {
             public Function enter;
             public Function exec;
             public Function exit;
         }
 
-        protected Dictionary<TState, StateFunctions> states = new Dictionary<TState, StateFunctions>();
-        protected TState state;
-        protected bool hasState = false;
-        protected float stateEnterTime;
+        private Dictionary<TState, StateFunctions> states = new Dictionary<TState, StateFunctions>();
+        private TState state;
+        private bool hasState = false;
+        private float stateEnterTime;
 
         public TState State
         {
