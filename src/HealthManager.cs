@@ -27,4 +27,12 @@ public class HealthManager : MonoBehaviour
     {
         healthValue = maxHealth;
     }
+
+    /// <summary>
+    /// The level's gameplay starts: the interface takes the player's energy for the reward.
+    /// </summary>
+    void OnStartGameplay()
+    {
+        GameObject.FindGameObjectWithTag("Interface").SendMessage("OnSyncFakeToHealth");
+    }
 }

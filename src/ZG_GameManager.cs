@@ -41,6 +41,8 @@ public class ZG_GameManager : MonoBehaviour
     protected int enemiesKilled = 0;
     protected int enemiesEscaped = 0;
     protected ZG_Achievements achievements;
+    // Master time at which the interface goes offgame after a game over; negative when none waits.
+    protected float goToOffgameTime = -1.0f;
 
     public GameStates GameState { get { return gameState; } }
     public GameOverTypes GameOverType { get { return gameOverType; } }
@@ -146,7 +148,7 @@ public class ZG_GameManager : MonoBehaviour
     {
         StopGameplayTime();
         gameState = GameStates.offgame;
-        CancelInvoke("SendGoToOffgame");
+        goToOffgameTime = -1.0f;
     }
 
     void EnemyKilled(Enemy.EnemyDatas data)
@@ -170,6 +172,8 @@ public class ZG_GameManager : MonoBehaviour
                 score += turretPoints;
                 break;
         }
+
+        GameObject.FindGameObjectWithTag("Interface").SendMessage("UpdateScore", score);
     }
 
     void OnEnemyAlive(EnemyManager.EnemyClasses enemyClass)
@@ -194,7 +198,7 @@ public class ZG_GameManager : MonoBehaviour
 
     /// <summary>
     /// The first ending of a session counts; the interface goes offgame once the end jingle has
-    /// had its time.
+    /// had its time on the master clock, so a pause holds it.
     /// </summary>
     protected void GameOver(GameOverTypes type)
     {
@@ -206,7 +210,7 @@ public class ZG_GameManager : MonoBehaviour
         StopGameplayTime();
         gameState = GameStates.gameOver;
         gameOverType = type;
-        Invoke("SendGoToOffgame", gameOverDelay);
+        goToOffgameTime = TimeManager.Instance.MasterSource.TotalTime + gameOverDelay;
     }
 
     protected void StopGameplayTime()
@@ -214,6 +218,15 @@ public class ZG_GameManager : MonoBehaviour
         if (gameState == GameStates.playing)
         {
             gameplayTime = TimeManager.Instance.MasterSource.TotalTime - playStartTime;
+        }
+    }
+
+    void Update()
+    {
+        if (goToOffgameTime >= 0.0f && TimeManager.Instance.MasterSource.TotalTime >= goToOffgameTime)
+        {
+            goToOffgameTime = -1.0f;
+            SendGoToOffgame();
         }
     }
 

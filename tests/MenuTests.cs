@@ -233,6 +233,8 @@ public class MenuTests : GameTest
     public void Job08_HudMessages()
     {
         StartGameplay();
+        Gm.SendMessage("EnemyKilled", new Enemy.EnemyDatas(EnemyManager.EnemyClasses.big, Vector3.zero));
+        Assert.Equal(Gm.Score.ToString(), Label(Ingame.getChildByName<GameObject>("mcScore"), "tfScore").text);
         var hero = Ingame.getChildByName<GameObject>("mcBarHero").GetComponent<Slider>();
         LevelRoot.Instance.BroadcastMessage("OnHealthChanged", 0.4f);
         Assert.Equal(0.4f, hero.value, 3);
@@ -281,7 +283,8 @@ public class MenuTests : GameTest
         int Value(string name) => int.Parse(Label(data, name).text);
         int total = int.Parse(Find("mcRewAnim").getChildByName<GameObject>("mcTotalScore").getChildByName<Text>("tfTotalScore").text);
         Assert.Equal(Value("tfCurrentScore") + Value("tfEnergyScore") + Value("tfAccuracyScore") + Value("tfSideMissionScore"), total);
-        Assert.Equal(int.Parse(Label(data, "tfEnergyValue").text.TrimEnd('%')) * 10, Value("tfEnergyScore"));
+        Assert.Equal("100%", Label(data, "tfEnergyValue").text);
+        Assert.Equal(1000, Value("tfEnergyScore"));
         Assert.Equal(total, PlayerPrefs.GetInt("ts", -1));
         Assert.Equal(1, PlayerPrefs.GetInt("cl", -1));
         Assert.Equal(total, Gm.Score);
@@ -293,6 +296,26 @@ public class MenuTests : GameTest
         Assert.Equal("level_2", Application.loadedLevelName);
         Assert.Equal(ZG_Interface.IngamePage, Ui.State);
         Assert.Equal(1f, Ingame.getChildByName<GameObject>("mcBarHero").alpha());
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void PauseDuringTheEndJingleHoldsTheReward()
+    {
+        StartGameplay();
+        Assert.True(Until(() => Gm.GameState == ZG_GameManager.GameStates.gameOver, 120));
+        Do("key P");
+        Wait(6f);
+        Assert.Equal(ZG_Interface.IngamePage, Ui.State);
+        Assert.True(Shown("btPlayPopup"));
+
+        Do("key P");
+        PlayToTheEnd();
+        Do("key Space");
+        Wait(0.2f);
+        Assert.Equal("level_2", Application.loadedLevelName);
+        Assert.False(Master.IsPaused);
+        Assert.True(Shown("btStartGame"));
         AssertNoErrors();
     }
 
