@@ -177,11 +177,12 @@ public class Enemy : MonoBehaviour
     /// <summary>
     /// Constant deceleration a = -v²/(2d) stops the enemy after exactly dist units. Example: speed
     /// 16 and dist 7 give acc ≈ -18.3, so it stops after about 0.875 s. Update recomputes speed
-    /// from baseSpeed, which equals speed here because nothing changes speed before braking.
+    /// from baseSpeed, which equals speed here because nothing changes speed before braking. A
+    /// standing enemy (a turret) gets no deceleration, also at distance 0.
     /// </summary>
     protected void StartDeceleration(float dist)
     {
-        acc = ((speed * speed) / (2 * dist)) * -1;                  // Calcolo formula per avere ad un tot di m di scarto rispetto al waypoint di rallentamento
+        acc = speed > 0 ? ((speed * speed) / (2 * dist)) * -1 : 0;                  // Calcolo formula per avere ad un tot di m di scarto rispetto al waypoint di rallentamento
         startDecelerationTime = TimeManager.Instance.MasterSource.TotalTime;
         decelerated = true;
     }

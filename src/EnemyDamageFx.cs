@@ -60,9 +60,9 @@ public class EnemyDamageFx : MonoBehaviour
     }
 
     /// <summary>
-    /// Collects every material of every child MeshRenderer into flashingMaterials. Reading
-    /// Renderer.materials gives per-renderer instances, so tinting does not affect other objects
-    /// sharing those materials.
+    /// Gives every child MeshRenderer a Diffuse copy of each material (same name and texture) and
+    /// collects the copies into flashingMaterials. Renderer.materials returns a copied array, so
+    /// it is set back; the copies are this renderer's own, so tinting affects no other object.
     /// </summary>
     void SetupMaterials()
     {
@@ -71,15 +71,17 @@ public class EnemyDamageFx : MonoBehaviour
         MeshRenderer[] childrens = gameObject.GetComponentsInChildren<MeshRenderer>();
         for (int idx = 0; idx < childrens.Length; ++idx)
         {
+            Material[] materials = childrens[idx].materials;
             for (int idx2 = 0; idx2 < childrens[idx].materials.Length; ++idx2)
             {
                 tempMat = new Material(Shader.Find("Diffuse"));
                 tempMat.name = childrens[idx].materials[idx2].name;
                 tempMat.mainTexture = childrens[idx].materials[idx2].mainTexture;
 
-                childrens[idx].materials[idx2] = tempMat;
-                flashingMaterials.Add(childrens[idx].materials[idx2]);
+                materials[idx2] = tempMat;
+                flashingMaterials.Add(materials[idx2]);
             }
+            childrens[idx].materials = materials;
         }
     }
 

@@ -60,6 +60,7 @@ public class MyEasyTouchManger : MonoBehaviour {
         sceen_h = Screen.height;
         zhunxing = GameObject.Find("zhunxing").transform;
         zhunxing.gameObject.SetActive(false);
+        canShoot = false;
         canv = zhunxing.parent.GetComponent<RectTransform>();
         Debug.Log(sceen_w + "_" + sceen_h);
         playerInput = FindObjectOfType<PlayerInputs>();
@@ -177,13 +178,13 @@ public class MyEasyTouchManger : MonoBehaviour {
         }
 
         // Element 0 is the starting candidate without the alive and visible check. Later entries
-        // replace it only if they are alive, visible and at smaller z.
+        // that are alive and visible replace it if it is dead or hidden, or if they are at smaller z.
         curTargetEnemy = enemyList[0];
         for (int i = 1; i < enemyList.Count; i++)
         {
             if (enemyList[i].ImAlive && enemyList[i].onBecamCheck.isShowSceneIn)
             {
-                if (curTargetEnemy.transform.position.z > enemyList[i].transform.position.z)
+                if (!curTargetEnemy.ImAlive || !curTargetEnemy.onBecamCheck.isShowSceneIn || curTargetEnemy.transform.position.z > enemyList[i].transform.position.z)
                 {
                     curTargetEnemy = enemyList[i];
                 }

@@ -430,7 +430,7 @@ public class PlayerAnimations : MonoBehaviour
 
     private void OnRespawn()
     {
-        fsm.State = AnimState.Jump;
+        fsm.State = AnimState.Idle;
     }
 
     private void OnFinished()

@@ -27,8 +27,8 @@ public class WeaponsManager : MonoBehaviour {
 	private GameObject currentWeapon;
 	private WeaponType currentWeaponType;
 	/// <summary>
-	/// BindAndEnableCurrentWeapon uses this as a local position, while WeaponShootPoint adds it
-	/// along world axes.
+	/// BindAndEnableCurrentWeapon uses this as a local position, and WeaponShootPoint turns the
+	/// same local position into world space.
 	/// </summary>
 	private Vector3 anchorOffset = new Vector3(0.15f, 0.4f, 0.4f);
 	private WeaponsFactory factory;
@@ -36,7 +36,7 @@ public class WeaponsManager : MonoBehaviour {
 	
 	public Vector3 WeaponShootPoint {
 		get{
-			return weaponAnchor.position + anchorOffset;
+			return weaponAnchor.TransformPoint(anchorOffset);
 		}
 	}
 

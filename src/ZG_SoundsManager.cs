@@ -340,6 +340,7 @@ public class ZG_SoundsManager : MonoBehaviour
 			effectSources [a].loop = false;
 			// Full volume within 3 units of the effect position before distance rolloff begins.
 			effectSources [a].minDistance = 3f;
+			effectSources [a].spatialBlend = 1f;
 		}
 
 	}

@@ -571,7 +571,7 @@ public class ZG_Interface : FiniteStateMachine
         UnpauseFlyiers();
         mcReachTeleport.visible(reachTeleportWasVisible);
 
-        mcSideMission.getChildByName<GameObject>("mcCheck").getChildByName<GameObject>("mcPointAnim").GetComponentsInChildren<RoateAroundZ>()[0].enabled = true;
+        mcSideMission.getChildByName<GameObject>("mcCheck").getChildByName<GameObject>("mcPointAnim").GetComponentsInChildren<RoateAroundZ>(true)[0].enabled = true;
         // This restores the prompt hidden in OnPause. The flag is then cleared, so a later resume
         // does not show it again.
         SetTfClickToStartVisibility(sideMissionVisible);
@@ -1123,7 +1123,7 @@ public class ZG_Interface : FiniteStateMachine
 
     private void OnRewardExec(FSMObject self, float time)
     {
-        if (Input.GetKeyDown(KeyCode.Space))
+        if (Input.GetKeyDown(KeyCode.Space) && inputEnabled)
         {
             // Space does the same as the Continue button.
             if (lastReward)
@@ -1207,7 +1207,7 @@ public class ZG_Interface : FiniteStateMachine
         // The highscore is submitted once, on the first update after entering this screen.
         if (isFirstRewardUpdate)
         {
-            btTryAgain.visible(true);
+            btTryAgain.visible(false);
             btMenu.visible(true);
             GameObject.FindGameObjectWithTag("GameManagers").SendMessage("SaveHighscore", submittedScore);
             cheatTimer = TimeManager.Instance.MasterSource.TotalTime;
@@ -2590,13 +2590,15 @@ public class ZG_Interface : FiniteStateMachine
 
         public int GetCurrentLevel() { return currentLevel; }
         /// <summary>
-        /// Pre-increments and reports whether the level count has now been reached. For example, 6
-        /// becomes 7, which equals LevelsCount, so it returns true after the seventh level. The
-        /// reward screen then routes to FinalRewardPage, whose enter handler resets the level to 0.
+        /// Moves on one level and reports whether the level count has been reached. For example, 6
+        /// becomes 7, which equals LevelsCount, so it returns true after the seventh level and the
+        /// level goes back to 0, so no saved level is past the last one. The reward screen then
+        /// routes to FinalRewardPage, whose enter handler resets the progress.
         /// </summary>
         public bool NextLevel()
         {
-            return LevelsCount == ++currentLevel;
+            currentLevel = (currentLevel + 1) % LevelsCount;
+            return currentLevel == 0;
         }
 
         /// <summary>

@@ -195,6 +195,8 @@ public class GameplayTests : GameTest
         Assert.Equal(WeaponsManager.INFINITE_AMMO_AMOUNT, weapons.CurrentWeaponAmmo);
         GameObject first = weapons.CurrentWeaponObject;
         Assert.Same(weapons.weaponAnchor, first.transform.parent);
+        Player.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Assert.Equal(first.transform.position, weapons.WeaponShootPoint);
 
         LevelRoot.Instance.BroadcastMessage("OnWeaponChanged", WeaponsManager.WeaponType.Laser);
         Assert.Equal(WeaponsManager.WeaponType.Laser, weapons.CurrentWeaponType);
@@ -256,14 +258,15 @@ public class GameplayTests : GameTest
         MyEasyTouchManger touch = MyEasyTouchManger.Instance;
         GameObject zhunxing = Find("zhunxing");
         List<Enemy> list = Manager.ActiveEnemies;
-        touch.OnEnemySpawn(this, ref list);
         Assert.False(zhunxing.activeSelf);
-        Assert.False(MyEasyTouchManger.canShoot);
 
+        Enemy hidden = Spawn(EnemyManager.EnemyClasses.big, x: -80f, z: 40f);
         Enemy far = Spawn(Small, x: -6f, z: 90f);
         Enemy near = Spawn(EnemyManager.EnemyClasses.medium, x: 6f, z: 50f);
         Assert.True(Until(() => near.GetComponent<Animation>().IsPlaying("Arrive") && far.GetComponent<Animation>().IsPlaying("Arrive"), 4));
         Assert.True(near.onBecamCheck.isShowSceneIn);
+        Assert.False(hidden.onBecamCheck.isShowSceneIn);
+        Assert.Same(hidden, list[0]);
         touch.OnEnemySpawn(this, ref list);
         Assert.True(zhunxing.activeSelf);
         Assert.True(MyEasyTouchManger.canShoot);
@@ -284,6 +287,7 @@ public class GameplayTests : GameTest
 
         far.SendMessage("OnNotifyHit", 100f);
         near.SendMessage("OnNotifyHit", 100f);
+        hidden.SendMessage("OnNotifyHit", 100f);
         Assert.False(touch.selectEnemyNoEmpty());
         touch.OnEnemySpawn(this, ref list);
         Assert.False(zhunxing.activeSelf);
@@ -336,6 +340,8 @@ public class GameplayTests : GameTest
         Player.SendMessage("OnDead");
         Assert.Equal(PlayerAnimations.AnimState.Dead, animations.FSMState);
         Assert.True(anim.IsPlaying("Dead"));
+        Player.SendMessage("OnRespawn");
+        Assert.True(animations.IsIdle());
         Player.SendMessage("OnReset");
         Assert.Equal(PlayerAnimations.AnimState.LoopStart, animations.FSMState);
         Assert.True(anim.IsPlaying("LoopStart"));

@@ -263,6 +263,9 @@ public class MenuTests : GameTest
         Assert.True(check.getChildByName<GameObject>("mcDone").activeSelf);
         Assert.False(check.getChildByName<GameObject>("mcFailed").activeSelf);
         Assert.Same(IngameSounds.sideMissionCompleted, mission.clip);
+        Ui.SendMessage("OnPause");
+        Ui.SendMessage("OnResume");
+        Assert.True(check.getChildByName<GameObject>("mcPointAnim").GetComponent<RoateAroundZ>().enabled);
         AssertNoErrors();
     }
 
@@ -345,6 +348,23 @@ public class MenuTests : GameTest
         Do("key Space");
         Wait(0.2f);
         Assert.Equal(ZG_Interface.StartPage, Ui.State);
+        Assert.False(Shown("btContinueSP"));
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void Job09_MenuFromTheLastRewardLeavesNoLevelToContinue()
+    {
+        PlayerPrefs.SetInt("cl", 6);
+        Launch();
+        Do("click btContinueSP");
+        Wait(0.2f);
+        Do("click btStartGame");
+        Do("key Keypad7");
+        Click(Canvas.mcOffgame, "btMenu");
+        Wait(0.2f);
+        Assert.Equal(ZG_Interface.StartPage, Ui.State);
+        Assert.Equal(0, PlayerPrefs.GetInt("cl", -1));
         Assert.False(Shown("btContinueSP"));
         AssertNoErrors();
     }

@@ -50,7 +50,7 @@ public class RulesTests : GameTest
         Assert.False(data.NextLevel());
         Assert.Equal(6, data.GetCurrentLevel());
         Assert.True(data.NextLevel());
-        Assert.Equal(ZG_Interface.LevelsCount, data.GetCurrentLevel());
+        Assert.Equal(0, data.GetCurrentLevel());
     }
 
     [Theory]

@@ -31,6 +31,7 @@ namespace UnityEngine
         public bool playOnAwake = true;
 
         public float minDistance = 1f;
+        public float spatialBlend;
 
         // Seconds played of the clip.
         private float time;
