@@ -15,7 +15,7 @@ public class SimpleTrigger : MonoBehaviour
 	private void OnTriggerEnter(Collider other)
 	{
 		// Only colliders whose name contains "PlayerGO" are reported.
-		if (!((UnityEngine.Object)other).name.Contains("PlayerGO"))
+		if (!other.name.Contains("PlayerGO"))
 		{
 			return;
 		}
@@ -24,7 +24,7 @@ public class SimpleTrigger : MonoBehaviour
 			TriggerData triggerData = default(TriggerData);
 			triggerData.other = other;
 			// Lets one receiver tell several child triggers apart.
-			triggerData.triggerName = ((UnityEngine.Object)base.transform).name;
+			triggerData.triggerName = transform.name;
 			sendMsgTo.SendMessage("OnChildTriggerEnter", triggerData, SendMessageOptions.DontRequireReceiver);
 		}
 	}

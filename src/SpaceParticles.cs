@@ -22,14 +22,14 @@ public class SpaceParticles : MonoBehaviour
 	private void OnLevelStarted()
 	{
 		track = RacingManager.Instance.track;
-		GameObject gameObject = GameObject.FindGameObjectWithTag("Player");
-		trackData = gameObject.GetComponent<VehicleTrackData>();
-		kinematics = gameObject.GetComponent<PlayerKinematics>();
+		GameObject player = GameObject.FindGameObjectWithTag("Player");
+		trackData = player.GetComponent<VehicleTrackData>();
+		kinematics = player.GetComponent<PlayerKinematics>();
 	}
 
 	private void Awake()
 	{
-		ps = base.gameObject.GetComponent<ParticleSystem>();
+		ps = gameObject.GetComponent<ParticleSystem>();
 	}
 
 	private void Start()
@@ -44,16 +44,16 @@ public class SpaceParticles : MonoBehaviour
 			return;
 		}
 		ps.startSpeed = kinematics.LinearVelocity * playerSpeedFactor;
-		float num = 0f;
+		float leadDistance = 0f;
 		if (kinematics.LinearVelocity > 0f)
 		{
 			// Leads the player by 45 only while moving forward; otherwise it sits at the player's
 			// track position.
-			num = 45f;
+			leadDistance = 45f;
 		}
 		SBSVector3 pos;
 		SBSVector3 dir;
-		track.EvaluateAt(track.GetRootBranch(), trackData.TrackPosition + num, 0f, -1, out pos, out dir);
-		base.transform.position = (Vector3)pos;
+		track.EvaluateAt(track.GetRootBranch(), trackData.TrackPosition + leadDistance, 0f, -1, out pos, out dir);
+		transform.position = (Vector3)pos;
 	}
 }

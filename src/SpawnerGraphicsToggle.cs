@@ -23,9 +23,9 @@ public class SpawnerGraphicsToggle : MonoBehaviour
 
 	private void FindChildren()
 	{
-		waypoint = base.transform.Find("Waypoint1").gameObject;
+		waypoint = transform.Find("Waypoint1").gameObject;
 		Asserts.Assert(waypoint != null, "SpawnerGraphicsToggle - Could not find child with name \"Waypoint1\"");
-		spawnPos = base.transform.Find("SpawnPos").gameObject;
+		spawnPos = transform.Find("SpawnPos").gameObject;
 		Asserts.Assert(spawnPos != null, "SpawnerGraphicsToggle - Could not find child with name \"SpawnPos\"");
 	}
 

@@ -607,10 +607,8 @@ public class ZG_Interface : FiniteStateMachine
         }
 
         var width = (int)(tfWidth + startEndSpace + 10);
-        var buttonsize = (float)width;
-        buttonsize = (Mathf.RoundToInt(buttonsize));
         mcCenter.scaleX = 1f;
-        mcCenter.scaleX = (buttonsize - mcLeft.width * cornerScale * 2f) * 0.5f;
+        mcCenter.scaleX = (width - mcLeft.width * cornerScale * 2f) * 0.5f;
 
         // The corners are placed from the center's scaled width, so they follow the new scale.
         mcRight.x = (mcCenter.x + mcCenter.width * 0.5f);
