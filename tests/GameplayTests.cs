@@ -22,7 +22,7 @@ public class Probe : MonoBehaviour
     void PlayPlayerSound(PlayerSounds.PlayerSoundType type) => Note(type.ToString());
 }
 
-/// <summary>Jobs 14-27: enemies, bullets, weapons, aim, animations, sounds and props.</summary>
+/// <summary>Enemies, bullets, weapons, aim, animations, sounds and props.</summary>
 public class GameplayTests : GameTest
 {
     static readonly EnemyManager.EnemyClasses Small = EnemyManager.EnemyClasses.small;
@@ -55,7 +55,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job14_EnemyPoolLifecycle()
+    public void EnemyPoolLifecycle()
     {
         Cruising();
         var levelProbe = LevelRoot.Instance.gameObject.AddComponent<Probe>();
@@ -88,7 +88,7 @@ public class GameplayTests : GameTest
     [InlineData(EnemyManager.EnemyClasses.small, 25f)]
     [InlineData(EnemyManager.EnemyClasses.medium, 30f)]
     [InlineData(EnemyManager.EnemyClasses.big, 35f)]
-    public void Job15_EnemyHitAndDeath(EnemyManager.EnemyClasses enemyClass, float energy)
+    public void EnemyHitAndDeath(EnemyManager.EnemyClasses enemyClass, float energy)
     {
         Standing();
         Enemy enemy = Spawn(enemyClass);
@@ -123,7 +123,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job16_KamikazeAndTurret()
+    public void KamikazeAndTurret()
     {
         Cruising();
         Enemy kamikaze = Spawn(EnemyManager.EnemyClasses.kamikaze, z: 140f);
@@ -154,7 +154,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job17_EnemyBulletReleased()
+    public void EnemyBulletReleased()
     {
         Cruising();
         Transform pool = BulletManager.Instance.transform;
@@ -185,7 +185,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job18_WeaponsAndBomb()
+    public void WeaponsAndBomb()
     {
         StartGameplay();
         var weapons = Player.GetComponent<WeaponsManager>();
@@ -223,7 +223,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job19_MouseAim()
+    public void MouseAim()
     {
         Standing();
         Enemy enemy = Spawn(EnemyManager.EnemyClasses.big, x: 8f, z: 60f);
@@ -252,7 +252,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job20_TouchTargeting()
+    public void TouchTargeting()
     {
         Standing();
         MyEasyTouchManger touch = MyEasyTouchManger.Instance;
@@ -296,7 +296,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job21_PlayerAnimations()
+    public void PlayerAnimationStates()
     {
         ToLevel1();
         var animations = Player.GetComponent<PlayerAnimations>();
@@ -349,7 +349,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job22_IngameSounds()
+    public void IngameSoundEffects()
     {
         ToLevel1();
         ZG_SoundsManager sounds = IngameSounds;
@@ -391,7 +391,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job23_OffgameSounds()
+    public void OffgameSoundEffects()
     {
         Launch();
         ZG_OffgameSoundsManager sounds = OffgameSounds;
@@ -424,7 +424,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job24_AnimationEvents()
+    public void AnimationEvents()
     {
         Launch();
         AnimEvents events = null;
@@ -478,7 +478,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job25_LevelProps()
+    public void LevelProps()
     {
         ToLevel1();
         Assert.False(Find("Waypoint1").GetComponent<Renderer>().enabled);
@@ -506,7 +506,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job26_UiHelpers()
+    public void UiHelpers()
     {
         Standing();
         Screen.width = 1920;
@@ -542,7 +542,7 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void Job27_VortexEffectRenders()
+    public void VortexEffectRenders()
     {
         var camera = new GameObject("cam");
         camera.AddComponent<Camera>();

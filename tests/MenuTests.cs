@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1-13: menus, screens, progress and on-screen input.</summary>
+/// <summary>Menus, screens, progress and on-screen input.</summary>
 public class MenuTests : GameTest
 {
     static NewGameUI Canvas => NewGameUI.Instance;
@@ -14,7 +14,7 @@ public class MenuTests : GameTest
     [Theory]
     [InlineData(0, false)]
     [InlineData(1, true)]
-    public void Job01_StartPageAtLaunch(int savedLevel, bool continueShown)
+    public void StartPageAtLaunch(int savedLevel, bool continueShown)
     {
         PlayerPrefs.SetInt("cl", savedLevel);
         Launch();
@@ -31,7 +31,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job02_PlayWithNoProgress()
+    public void PlayWithNoProgress()
     {
         PlayerPrefs.SetInt("ts", 500);
         Launch();
@@ -64,7 +64,7 @@ public class MenuTests : GameTest
     [Theory]
     [InlineData("btYes", "level_1", 0)]
     [InlineData("btContinueSP", "level_3", 2)]
-    public void Job03_PlayWithProgress(string choice, string level, int savedLevel)
+    public void PlayWithProgress(string choice, string level, int savedLevel)
     {
         PlayerPrefs.SetInt("cl", 2);
         PlayerPrefs.SetInt("ts", 700);
@@ -88,7 +88,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job04_HelpOnStartPage()
+    public void HelpOnStartPage()
     {
         Launch();
         GameObject navBar = Canvas.mcStartpage.getChildByName<GameObject>("mcSPUIelements");
@@ -108,7 +108,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job05_SoundButtonsAndSavedSetting()
+    public void SoundButtonsAndSavedSetting()
     {
         PlayerPrefs.SetInt("sound_setting", 1);
         Launch();
@@ -140,7 +140,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job06_IngameStart()
+    public void IngameStart()
     {
         ToLevel1();
         Assert.False(Shown("btStartGame"));
@@ -159,7 +159,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job07_IngamePopups()
+    public void IngamePopups()
     {
         StartGameplay();
         GameObject navBar = Ingame.getChildByName<GameObject>("mcNavBarIngame");
@@ -205,7 +205,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job08_HudFollowsTheTrack()
+    public void HudFollowsTheTrack()
     {
         StartGameplay();
         var slider = Ingame.getChildByName<GameObject>("mcProgressBar").GetComponent<Slider>();
@@ -230,7 +230,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job08_HudMessages()
+    public void HudMessages()
     {
         StartGameplay();
         Gm.SendMessage("EnemyKilled", new Enemy.EnemyDatas(EnemyManager.EnemyClasses.big, Vector3.zero));
@@ -276,7 +276,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job09_LevelEndRewardAndNextLevel()
+    public void LevelEndRewardAndNextLevel()
     {
         StartGameplay();
         PlayToTheEnd();
@@ -323,7 +323,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job09_LastLevelLeadsToFinalReward()
+    public void LastLevelLeadsToFinalReward()
     {
         PlayerPrefs.SetInt("cl", 6);
         PlayerPrefs.SetInt("ts", 5000);
@@ -353,7 +353,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job09_MenuFromTheLastRewardLeavesNoLevelToContinue()
+    public void MenuFromTheLastRewardLeavesNoLevelToContinue()
     {
         PlayerPrefs.SetInt("cl", 6);
         Launch();
@@ -370,7 +370,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job10_GameOverAndTryAgain()
+    public void GameOverAndTryAgain()
     {
         PlayerPrefs.SetInt("cl", 1);
         PlayerPrefs.SetInt("ts", 800);
@@ -400,7 +400,7 @@ public class MenuTests : GameTest
     [InlineData("Keypad7", 2)]
     [InlineData("Keypad8", 3)]
     [InlineData("Keypad9", 4)]
-    public void Job10_CheatKeysOpenScreens(string key, int state)
+    public void CheatKeysOpenScreens(string key, int state)
     {
         StartGameplay();
         Do("key " + key);
@@ -409,7 +409,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job11_OffgameHelpAndMenu()
+    public void OffgameHelpAndMenu()
     {
         StartGameplay();
         Do("key Keypad7");
@@ -428,7 +428,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job12_ProgressKeptBetweenRuns()
+    public void ProgressKeptBetweenRuns()
     {
         var first = new ZG_Interface.PlayerPersistentData();
         first.SetTotalScore(900);
@@ -449,7 +449,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job13_OnScreenLeftRight()
+    public void OnScreenLeftRight()
     {
         ToLevel1();
         Do("click btPlayTutorial");

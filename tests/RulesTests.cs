@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The rules, branches and error paths the jobs rest on.</summary>
+/// <summary>The rules, branches and error paths the screens and gameplay rest on.</summary>
 public class RulesTests : GameTest
 {
     [Fact]
